@@ -1,0 +1,172 @@
+using HCL;
+using ICSharpCode.SharpZipLib.BZip2;
+using System;
+using System.IO;
+using System.Net;
+using static HCL.clsColor;
+
+
+namespace Radar_to_ASC
+{
+    class Program
+    {
+        public static dynamic Settings1 { get; private set; }
+
+        static void Main(string[] args)
+        {
+            // The match ignores case and looks only at the file name, so any directory path is
+            // allowed; these files take their own branch and never reach the ASC conversion below.
+            if (Path.GetFileName(args[0]).ToUpper().Contains("CMORPH_V1.0_ADJ_0.25deg-3HLY_".ToUpper()))
+            {
+                #region  CMORPH 3Hour Grid변환
+
+
+                try
+                {
+                    WebClient LatestVersion = new WebClient();
+                    string versionurl = System.IO.Path.GetTempPath() + @"\version.txt";
+                    LatestVersion.DownloadFile("https://updates.example/checkversion/HDC_Comp/version.txt", versionurl);
+                }
+                catch (Exception)
+                {
+
+                }
+
+                try
+                {
+                    WebClient wcRead = new WebClient();
+                }
+                catch (Exception)
+                {
+
+                }
+
+                // After this date the branch only prints an empty line and converts nothing.
+                if (DateTime.Now > new DateTime(2027, 1, 1))
+                {
+                    Console.WriteLine();
+                }
+                else
+                {
+                    string targetGPMfile = args[0];
+                    if (targetGPMfile.ToLower().EndsWith(".bz2"))
+                    {
+                        string src1 = targetGPMfile;
+                        // The whole path is lower-cased and every ".bz2" is removed, so the
+                        // decompressed file sits beside the source under a lower-case name.
+                        string dest1 = src1.ToLower().Replace(".bz2", "");
+
+                        FileStream sourceStream1 = File.OpenRead(src1);
+                        FileStream destStream1 = File.Create(dest1);
+
+                        // Passing true makes the call close both streams, so the decompressed file
+                        // is complete before it is parsed.
+                        BZip2.Decompress(sourceStream1, destStream1, true);
+                        targetGPMfile = dest1;
+                    }
+
+                    ClscompParser parser = new ClscompParser();
+
+                    parser.Start3_From_CMORPH_V1_ADJ_025deg_3HLY(targetGPMfile);
+                }
+                // Returning here keeps these files out of the test render and the ASC conversion.
+                return;
+                #endregion
+            }
+
+            // With this set, every call without a CMORPH file first renders the test batch before
+            // converting.
+            bool bTestMode = true;
+
+            #region 송당
+            if (bTestMode)
+            {
+                ClscompParser gg = new ClscompParser();
+                string serverPath = @"\\203.0.113.10\FileServer\Working\Project\골든타임\data\1B\ALTATIA_BIN_2020\MGRF_FCVD_IDW_SIG_201910021300.bin";
+
+                String[] files = Directory.GetFiles(serverPath, "*");
+                string sourceOutPath = @"c:\tmp\" + DateTime.Now.ToString("MMdd_HHmmss");
+
+                Directory.CreateDirectory(sourceOutPath);
+
+                foreach (var iFile in files)
+                {
+                    // Bands 1 to 73 inclusive are rendered, one bitmap per band.
+                    for (int i = 1; i < 74; i++)
+                    {
+                        cRaster raster = gg.Start3_From_ALTATIA_BIN_2020(iFile, i);
+                        string outBand = sourceOutPath + @"\" + System.IO.Path.GetFileNameWithoutExtension(iFile) + "band" + i;
+
+                        raster.WriteBMP(outBand + ".bmp", clsColor.SettingMode.RAIN);
+                    }
+                }
+            }
+            #endregion
+
+            bool mig1C3Data = false;
+            #region 예전방식
+
+            string str = args[0];
+            if (mig1C3Data == false)
+            {
+                // This path needs a second argument. A path ending in a backslash is treated as a
+                // folder.
+                string destPath = args[1];
+
+                // 폴더만 입력되면 파일명 추가함 (파일명은 타겟파일명에 붙여줘야 함)
+                if (destPath.EndsWith("\\"))
+                    destPath = destPath + System.IO.Path.GetFileNameWithoutExtension(args[0]) + ".asc";
+
+                convertASC(str, destPath);
+                return;
+            }
+            #endregion
+
+
+
+
+        }
+
+
+        public static void convertASC(string inputGZfile, string strOutASCFile)
+        {
+
+            try
+            {
+                ClscompParser parser = new ClscompParser();
+                var raster = parser.Start2(inputGZfile);
+
+                // A null raster writes nothing and gives no message.
+                if (raster != null)
+                {
+                    FileInfo di = new FileInfo(strOutASCFile);
+
+                    if (!Directory.Exists(di.DirectoryName))
+                    {
+                        Directory.CreateDirectory(di.DirectoryName);
+                    }
+
+                    raster.Save(strOutASCFile, "F1");
+
+                    // The preview name appends ".png" to the full output name, so "a.asc" gives
+                    // "a.asc.png".
+                    raster.WritePNG(strOutASCFile + ".png", clsColor.SettingMode.RAIN);
+
+                    // The projection file shares the ASC base name, so "a.asc" gives "a.prj".
+                    string fullPath = di.DirectoryName + "\\" + Path.GetFileNameWithoutExtension(strOutASCFile) + ".prj";
+                    string content = Properties.Settings.Default.lmt_radar_projcs;
+
+                    File.WriteAllText(fullPath, content);
+                }
+
+            }
+            catch (Exception ex)
+            {
+                // Errors are printed, not rethrown, so the process still exits normally.
+                System.Console.WriteLine(ex.ToString());
+            }
+        }
+
+
+    }
+}
