@@ -74,6 +74,29 @@ namespace Radar_to_ASC
                 #endregion
             }
 
+            // Starts for the analyses and parser entries: the first argument names the job.
+            switch (args[0])
+            {
+                case "updown":
+                    new cUpDownZone(float.Parse(args[5]), Array.ConvertAll(args[6].Split(','), int.Parse), Array.ConvertAll(args[7].Split(','), int.Parse)).Do_step1(args[1], args[2], args[3], args[4], args[8]);
+                    return;
+                case "jeju":
+                    new cUpdownZone_2023jeju(float.Parse(args[5]), Array.ConvertAll(args[6].Split(','), int.Parse), Array.ConvertAll(args[7].Split(','), int.Parse)).Do_step1_after20240801(args[1], args[2], args[3], args[4]);
+                    return;
+                case "fdir":
+                    new cFDIR_Analysis().FD__Analysis(args[1], args[2]);
+                    return;
+                case "pointcsv":
+                    new c_flood_index_250_1000().make250and1000CSV_20211209(args[1]);
+                    return;
+                case "compimg":
+                    new ClscompParser().Start(args[1]);
+                    return;
+                case "lens":
+                    new ClscompParser().Start3_FromLENS_DAT(args[1]).Save(args[2], "F2");
+                    return;
+            }
+
             // With this set, every call without a CMORPH file first renders the test batch before
             // converting.
             bool bTestMode = true;
@@ -82,12 +105,12 @@ namespace Radar_to_ASC
             if (bTestMode)
             {
                 ClscompParser gg = new ClscompParser();
-                string serverPath = @"\\203.0.113.10\FileServer\Working\Project\골든타임\data\1B\ALTATIA_BIN_2020\MGRF_FCVD_IDW_SIG_201910021300.bin";
+                string serverPath = Properties.Settings.Default.ALTATIA_BIN_2020_path;
 
                 String[] files = Directory.GetFiles(serverPath, "*");
                 string sourceOutPath = @"c:\tmp\" + DateTime.Now.ToString("MMdd_HHmmss");
 
-                Directory.CreateDirectory(sourceOutPath);
+                Directory.CreateDirectory(Path.GetFullPath(sourceOutPath));
 
                 foreach (var iFile in files)
                 {

@@ -47,5 +47,17 @@ namespace Radar_to_ASC.Properties {
                 this["AllowLimit_mm_per_10min"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("\\\\localhost\\FileServer\\Working\\Project\\골든타임\\data\\1B\\ALTATIA_BIN_2020\\MGRF_FCVD_IDW_SIG_201910021300.bin")]
+        public string ALTATIA_BIN_2020_path {
+            get {
+                return ((string)(this["ALTATIA_BIN_2020_path"]));
+            }
+            set {
+                this["ALTATIA_BIN_2020_path"] = value;
+            }
+        }
     }
 }
