@@ -814,8 +814,8 @@ namespace Radar_to_ASC
 
     }
     /// <summary>
-    /// Both CSVs are written with only the header row, because the loops add nothing to the
-    /// builders.
+    /// Writes the 250 m cells, and one cell per 4x4 block, as "id,x,y" lines with the 250 m grid
+    /// helpers of cFDIR_Analysis.
     /// </summary>
     class c_flood_index_250_1000
     {
@@ -833,6 +833,7 @@ namespace Radar_to_ASC
 
             File.WriteAllText(strSQLout, $"id,x,y{Environment.NewLine}", System.Text.Encoding.ASCII);
 
+            cFDIR_Analysis cFDIR = new cFDIR_Analysis();
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             for (int intR2 = 0; intR2 < aRasterFD.NumRows; intR2++)
             {
@@ -840,7 +841,7 @@ namespace Radar_to_ASC
                 Console.CursorLeft = 0;
                 for (int intC2 = 0; intC2 < aRasterFD.NumCols; intC2++)
                 {
-                    
+                    sb.Append(string.Format("{0},{1},{2}{3}", cFDIR.row_col_ID(intC2, intR2), cFDIR.idx250_to_X_temp(intC2), cFDIR.idx250_to_Y_temp(intR2), Environment.NewLine));
                 }
             }
             File.AppendAllText(strSQLout, sb.ToString(), System.Text.Encoding.ASCII);
@@ -859,6 +860,7 @@ namespace Radar_to_ASC
                 Console.CursorLeft = 0;
                 for (int intC2 = 0; intC2 < aRasterFD.NumCols; intC2 += 4)
                 {
+                    sb1000.Append(string.Format("{0},{1},{2}{3}", cFDIR.row_col_ID(intC2, intR2), cFDIR.idx250_to_X_temp(intC2), cFDIR.idx250_to_Y_temp(intR2), Environment.NewLine));
                 }
             }
             File.AppendAllText(strSQLout2, sb1000.ToString(), System.Text.Encoding.UTF8);

@@ -235,8 +235,7 @@ namespace Radar_to_ASC
 
                 for (int c = 0; c < rasFD.NumCols; c++)
                 {
-                    // The -99 is overwritten by the lookup below. For an unknown code the target
-                    // stays at (0,0), so ArrTarget gets the ID of cell (0,0), not -99.
+                    // An unknown code keeps -99 as the target ID; the target cell stays at (0,0).
                     string strTargetID = "-99";
                     int intTargetC = 0;
                     int intTargetR = 0;
@@ -288,7 +287,8 @@ namespace Radar_to_ASC
                             break;
                     }
                     // A direction that points off the grid throws IndexOutOfRange here.
-                    strTargetID = m_ArrayID[intTargetC, intTargetR];
+                    if (m_ArrayFD[c, r] >= 1 && m_ArrayFD[c, r] <= 8)
+                        strTargetID = m_ArrayID[intTargetC, intTargetR];
                     ArrTarget[c, r] = strTargetID;
 
                     string str_up_id = "";
