@@ -2,7 +2,6 @@ using HCL;
 using System;
 using System.Drawing;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using Xunit;
 
@@ -44,15 +43,7 @@ namespace Radar_to_ASC.Tests
             Properties.Settings.Default.ALTATIA_BIN_2020_path = strDir + "/altatia";
 
             string strGz = strDir + "/comp.gz";
-            using (BinaryWriter bw = new BinaryWriter(new GZipStream(File.Create(strGz), CompressionMode.Compress)))
-            {
-                bw.Write(2);
-                bw.Write(2);
-                for (int i = 0; i < 7; i++)
-                    bw.Write(i == 6 ? 0.5f : 1f);
-                foreach (ushort usValue in new ushort[] { 125, 600, 3, 4 })
-                    bw.Write(usValue);
-            }
+            TestFiles.WriteComposite(strGz, 2, 2, 7, 125, 600, 3, 4);
 
             try
             {

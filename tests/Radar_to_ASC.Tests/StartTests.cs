@@ -2,7 +2,6 @@ using HCL;
 using System;
 using System.Drawing;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using Xunit;
 
@@ -109,15 +108,7 @@ namespace Radar_to_ASC.Tests
             string strDir = TestFiles.NewFolder();
             Directory.CreateDirectory(strDir + "/RDR");
             string strGz = strDir + "/RDR/HW08031_201910021300.bin.gz";
-            using (BinaryWriter bw = new BinaryWriter(new GZipStream(File.Create(strGz), CompressionMode.Compress)))
-            {
-                bw.Write(3);
-                bw.Write(2);
-                for (int i = 0; i < 8; i++)
-                    bw.Write(i == 7 ? 0.5f : 1f);
-                foreach (ushort usValue in new ushort[] { 0, 30, 7, 1, 2, 600 })
-                    bw.Write(usValue);
-            }
+            TestFiles.WriteComposite(strGz, 3, 2, 8, 0, 30, 7, 1, 2, 600);
 
             TestFiles.RunMain("compimg", strGz);
 

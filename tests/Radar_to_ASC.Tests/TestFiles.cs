@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -30,6 +31,23 @@ namespace Radar_to_ASC.Tests
             for (int intR = 0; intR < intRows; intR++)
                 sb.AppendLine(string.Join(" ", Enumerable.Range(0, intCols).Select(intC => value(intC, intR))));
             File.WriteAllText(strPath, sb.ToString());
+        }
+
+        /// <summary>
+        /// A gzipped composite: columns and rows as ints, intFloats floats of which the last is the
+        /// cell size in km (0.5), then the ushort values row by row from the top.
+        /// </summary>
+        public static void WriteComposite(string strGz, int intCols, int intRows, int intFloats, params ushort[] usValues)
+        {
+            using (BinaryWriter bw = new BinaryWriter(new GZipStream(File.Create(strGz), CompressionMode.Compress)))
+            {
+                bw.Write(intCols);
+                bw.Write(intRows);
+                for (int i = 1; i <= intFloats; i++)
+                    bw.Write(i == intFloats ? 0.5f : 1f);
+                foreach (ushort usValue in usValues)
+                    bw.Write(usValue);
+            }
         }
 
         public static HCL.cRaster OpenAsc(string strPath)
