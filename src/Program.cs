@@ -97,8 +97,8 @@ namespace Radar_to_ASC
                     return;
             }
 
-            // With this set, every call without a CMORPH file first renders the test batch before
-            // converting.
+            // With this set, every call without a CMORPH file or a start word first renders the test
+            // batch before converting.
             bool bTestMode = true;
 
             #region 송당
