@@ -7,8 +7,8 @@ namespace Radar_to_ASC
 {
     /// <summary>
     /// Reads headered and headerless binary rain grids into cRaster. Numbers are read with
-    /// BitConverter in the machine's byte order. Return values from Read are ignored, so a short
-    /// file leaves the remaining values as zero.
+    /// BitConverter in the machine's byte order. A composite whose rain values end early throws
+    /// EndOfStreamException; in the other files a short read leaves the remaining values as zero.
     /// </summary>
     class ClscompParser
     {
@@ -97,7 +97,7 @@ namespace Radar_to_ASC
                     for (int x = 0; x < intDATE; x++)
                     {
                         bDate = new byte[2];
-                        mUFBs.Read(bDate, 0, bDate.Length);
+                        if (mUFBs.Read(bDate, 0, bDate.Length) < bDate.Length) throw new EndOfStreamException(aPath);
                         ushort bVal = ByteToShort(bDate);
                         // The stored value is rain × 10. For example, raw 125 gives 12.5.
                         double dblValue = bVal / (double)10;
@@ -108,8 +108,8 @@ namespace Radar_to_ASC
                 }
                 makeCompImg(aPath);
                 Console.WriteLine("-----------------END-----------------");
-                // The finally block closes and deletes a second time. If decompression fails,
-                // mUFBs is null in finally and that call throws.
+                // The finally block closes and deletes a second time; it skips what was never
+                // opened.
                 mUFBs.Close();
                 File.Delete(aPath);
             }
@@ -119,8 +119,8 @@ namespace Radar_to_ASC
             }
             finally
             {
-                mUFBs.Close();
-                File.Delete(aPath);
+                mUFBs?.Close();
+                if (aPath != null) File.Delete(aPath);
             }
         }
 
@@ -184,7 +184,7 @@ namespace Radar_to_ASC
                     for (int x = 0; x < intCols; x++)
                     {
                         bDate = new byte[2];
-                        mUFBs.Read(bDate, 0, bDate.Length);
+                        if (mUFBs.Read(bDate, 0, bDate.Length) < bDate.Length) throw new EndOfStreamException(aPath);
                         ushort bVal = ByteToShort(bDate);
                         double dblValue = bVal / (double)10;
                         // Values above the configured 10-minute limit become NoData.
@@ -209,8 +209,8 @@ namespace Radar_to_ASC
             }
             finally
             {
-                mUFBs.Close();
-                File.Delete(aPath);
+                mUFBs?.Close();
+                if (aPath != null) File.Delete(aPath);
             }
         }
 
@@ -268,7 +268,7 @@ namespace Radar_to_ASC
             }
             finally
             {
-                mUFBs.Close();
+                mUFBs?.Close();
             }
         }
 
@@ -314,7 +314,7 @@ namespace Radar_to_ASC
             }
             finally
             {
-                mUFBs.Close();
+                mUFBs?.Close();
             }
         }
 
@@ -372,7 +372,7 @@ namespace Radar_to_ASC
             }
             finally
             {
-                mUFBs.Close();
+                mUFBs?.Close();
             }
         }
 
@@ -409,9 +409,9 @@ namespace Radar_to_ASC
 
             if (aFile.FullName.ToUpper().Contains("HW08041"))
             {
+                Hcl.WritePNG(saveimg_path, clsColor.SettingMode.eng_rader, 4);
                 Hcl.WritePNG(@"C:\Program Files\user\backup_c_user\2014_수문레이더\HW08041\user_img\\" + aFile.Name + ".png",
                     clsColor.SettingMode.eng_rader, 4);
-                Hcl.WritePNG(saveimg_path, clsColor.SettingMode.eng_rader, 4);
             }
             else if (aFile.FullName.ToUpper().Contains("HW08040"))
             {

@@ -93,13 +93,17 @@ namespace Radar_to_ASC
                     new ClscompParser().Start(args[1]);
                     return;
                 case "lens":
-                    new ClscompParser().Start3_FromLENS_DAT(args[1]).Save(args[2], "F2");
+                    cRaster rasLENS = new ClscompParser().Start3_FromLENS_DAT(args[1]);
+                    if (rasLENS != null)
+                        rasLENS.Save(args[2], "F2");
+                    else
+                        Environment.ExitCode = 1;
                     return;
             }
 
-            // With this set, every call without a CMORPH file or a start word first renders the test
-            // batch before converting.
-            bool bTestMode = true;
+            // Where the folder named by ALTATIA_BIN_2020_path exists, every call without a CMORPH
+            // file or a start word first renders the test batch before converting.
+            bool bTestMode = Directory.Exists(Properties.Settings.Default.ALTATIA_BIN_2020_path);
 
             #region 송당
             if (bTestMode)
@@ -159,7 +163,7 @@ namespace Radar_to_ASC
                 ClscompParser parser = new ClscompParser();
                 var raster = parser.Start2(inputGZfile);
 
-                // A null raster writes nothing and gives no message.
+                // A null raster writes nothing; the parser has printed why, and the exit code is 1.
                 if (raster != null)
                 {
                     FileInfo di = new FileInfo(strOutASCFile);
@@ -181,12 +185,17 @@ namespace Radar_to_ASC
 
                     File.WriteAllText(fullPath, content);
                 }
+                else
+                {
+                    Environment.ExitCode = 1;
+                }
 
             }
             catch (Exception ex)
             {
-                // Errors are printed, not rethrown, so the process still exits normally.
+                // Errors are printed, not rethrown, and the process exits with code 1.
                 System.Console.WriteLine(ex.ToString());
+                Environment.ExitCode = 1;
             }
         }
 

@@ -99,8 +99,7 @@ namespace Radar_to_ASC
         /// <summary>
         /// All four rasters must share the DEM's grid, since every raster is indexed with the same
         /// (col, row). The DEM's directory must hold a .prj file with the same base name, because
-        /// File.Copy throws if it is missing. File.Copy also throws if the target already exists,
-        /// so the per-minute output folder must be new for each run.
+        /// File.Copy throws if it is missing. File.Copy overwrites a target that already exists.
         /// </summary>
         public void Do_step1_after20240801(string strDEM ,string strFD, string strSLOPE,string strLC )
         {
@@ -110,7 +109,7 @@ namespace Radar_to_ASC
             HCL.cRaster aRasterLC = new HCL.cRaster();
 
             // The folder name is stamped to the minute. Two runs started in the same minute share
-            // a folder and collide on the .prj copies.
+            // a folder, and the later one replaces the earlier one's files.
             string strOutFolderName = Path.GetDirectoryName(strDEM) + "\\out" + DateTime.Now.ToString("yyyyMMddHHmm");
             if (!Directory.Exists(strOutFolderName))
             {
@@ -281,21 +280,21 @@ namespace Radar_to_ASC
                         string strTmpName = $"x{intC2}_y{intR2}_rrrccc_is_{jeju_100_RRRCCC_fromHCLID(intR2, intC2)}_radius" + m_sndLimitCellDist;
                         string strCheckFile = string.Format("{0}\\{1}_CircleInside.asc", strOutFolderName, strTmpName);
                         tmphclMask_shouldbeExcluded.Save(strCheckFile, "F0");
-                        System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strCheckFile, "prj"));
+                        System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strCheckFile, "prj"), true);
 
 
                         string strCheckFile2 = string.Format("{0}\\{1}_Down.asc", strOutFolderName, strTmpName);
                         tmpDown.Save(strCheckFile2, "F0");
-                        System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strCheckFile2, "prj"));
+                        System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strCheckFile2, "prj"), true);
 
 
                         string strCheckFile3 = string.Format("{0}\\{1}_High.asc", strOutFolderName, strTmpName);
                         tmpHigh.Save(strCheckFile3, "F0");
-                        System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strCheckFile3, "prj"));
+                        System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strCheckFile3, "prj"), true);
 
                         string strCheckFile4 = string.Format("{0}\\{1}_FD.asc", strOutFolderName, strTmpName);
                         aRasterFD.Save(strCheckFile4, "F0");
-                        System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strCheckFile4, "prj"));
+                        System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strCheckFile4, "prj"), true);
 
                     }
                     int intCellMask = 0;
@@ -406,18 +405,19 @@ namespace Radar_to_ASC
 
 
             downAvgSlope.Save(strResultDown_AVG_SLOPE, "F5");
-            System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strResultDown_AVG_SLOPE, "prj"));
+            System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strResultDown_AVG_SLOPE, "prj"), true);
 
             CountTargetCell_LC1.Save(strResultDown_AVG_SLOPE_MIN, "F0");
-            System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strResultDown_AVG_SLOPE_MIN, "prj"));
+            System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strResultDown_AVG_SLOPE_MIN, "prj"), true);
 
             CountTargetCell_LC2.Save(strResultDown_AVG_SLOPE_MAX, "F0");
-            System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strResultDown_AVG_SLOPE_MAX, "prj"));
+            System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strResultDown_AVG_SLOPE_MAX, "prj"), true);
 
 
-            // The CSV is appended one cell per call and has no header. A leftover file with the
-            // same name would therefore keep old rows ahead of the new ones.
+            // The CSV is appended one cell per call and has no header, so a leftover file with the
+            // same name is deleted first.
             string strDraw2 = string.Format("{0}\\jeju_100raw.csv", strOutFolderName);
+            File.Delete(strDraw2);
 
             bool isFirst = false;
             Console.WriteLine(strDraw2);
@@ -732,9 +732,8 @@ namespace Radar_to_ASC
         }
         /// <summary>
         /// This follows the flow-direction chain from (intC2, intR2) while it stays inside the
-        /// radius mask. A cell is set to 1 only if its current value prints as strMaskTarget. There
-        /// is no visited check, so a cycle in the flow directions inside the mask recurses until
-        /// the stack is exhausted.
+        /// radius mask. A cell is set to 1 only if its current value prints as strMaskTarget. The
+        /// walk stops at a cell already set to 1, so a cycle in the flow directions ends there.
         /// </summary>
         public void updateDown_after20240801(int intC2, int intR2, HCL.cRaster tmpFD, HCL.cRaster tmpDown, HCL.cRaster tmpInside, string strMaskTarget)
         {
@@ -800,7 +799,7 @@ namespace Radar_to_ASC
             }
             int intMaskC = tmpInside.NumCols;
             int intMaskR = tmpInside.NumRows;
-            if (intTmpC >= 0 && intTmpC < intMaskC && intTmpR >= 0 && intTmpR < intMaskR && tmpInside.GetValue(intTmpC, intTmpR) == 1)
+            if (intTmpC >= 0 && intTmpC < intMaskC && intTmpR >= 0 && intTmpR < intMaskR && tmpInside.GetValue(intTmpC, intTmpR) == 1 && tmpDown.GetValue(intTmpC, intTmpR) != 1)
             {
                 // The comparison relies on the raster value's default ToString form, such as
                 // "-9999" for NoData.

@@ -14,9 +14,8 @@ namespace Radar_to_ASC
     class cFDIR_Analysis
     {
         /// <summary>
-        /// Bounds checks in the neighbour scans and in updateHighland use these fixed sizes, not
-        /// the raster's own NumCols and NumRows. A raster of any other size can therefore step
-        /// outside the arrays or skip edge cells.
+        /// rowID numbers the rows from c_intNumRows. The bounds checks use the raster's own
+        /// NumCols and NumRows.
         /// </summary>
         const int c_intNumCols = 2640;
         const int c_intNumRows = 2800;
@@ -286,8 +285,8 @@ namespace Radar_to_ASC
                             strTargetID = "-99";
                             break;
                     }
-                    // A direction that points off the grid throws IndexOutOfRange here.
-                    if (m_ArrayFD[c, r] >= 1 && m_ArrayFD[c, r] <= 8)
+                    // A direction that points off the grid also keeps -99.
+                    if (m_ArrayFD[c, r] >= 1 && m_ArrayFD[c, r] <= 8 && intTargetC >= 0 && intTargetC < rasFD.NumCols && intTargetR >= 0 && intTargetR < rasFD.NumRows)
                         strTargetID = m_ArrayID[intTargetC, intTargetR];
                     ArrTarget[c, r] = strTargetID;
 
@@ -297,70 +296,67 @@ namespace Radar_to_ASC
                     int tmpR;
 
                     tmpC = c - 1;
-                    // Each "continue" skips the rest of the cell, including the flag updates. Edge
-                    // cells are left with empty source, zero count and no flags.
-                    if (tmpC < 0) { continue; }
                     tmpR = r;
                     // A neighbour counts as upstream when its code points back at this cell.
-                    // Example: the west neighbour counts only if its code is 1 (east).
-                    if (m_ArrayFD[tmpC, tmpR] == 1)
+                    // Example: the west neighbour counts only if its code is 1 (east). A
+                    // neighbour off the grid is skipped.
+                    if (tmpC >= 0 && m_ArrayFD[tmpC, tmpR] == 1)
                     {
                         cnt_up_id += 1;
                         str_up_id = str_up_id + "#" + m_ArrayID[tmpC, tmpR];
                     }
 
                     tmpC = c - 1;
-                    if (tmpC < 0) { continue; }
-                    tmpR = r + 1;if(tmpR == c_intNumRows) { continue; }
-                    if (m_ArrayFD[tmpC, tmpR] == 2)
+                    tmpR = r + 1;
+                    if (tmpC >= 0 && tmpR < rasFD.NumRows && m_ArrayFD[tmpC, tmpR] == 2)
                     {
                         cnt_up_id += 1;
                         str_up_id = str_up_id + "#" + m_ArrayID[tmpC, tmpR];
                     }
 
                     tmpC = c;
-                    tmpR = r + 1; if (tmpR == c_intNumRows) { continue; }
-                    if (m_ArrayFD[tmpC, tmpR] == 3)
+                    tmpR = r + 1;
+                    if (tmpR < rasFD.NumRows && m_ArrayFD[tmpC, tmpR] == 3)
                     {
                         cnt_up_id += 1;
                         str_up_id = str_up_id + "#" + m_ArrayID[tmpC, tmpR];
                     }
 
-                    tmpC = c + 1;if (tmpC == c_intNumCols) { continue; }
-                    tmpR = r + 1; if (tmpR == c_intNumRows) { continue; }
-                    if (m_ArrayFD[tmpC, tmpR] == 4)
+                    tmpC = c + 1;
+                    tmpR = r + 1;
+                    if (tmpC < rasFD.NumCols && tmpR < rasFD.NumRows && m_ArrayFD[tmpC, tmpR] == 4)
                     {
                         cnt_up_id += 1;
                         str_up_id = str_up_id + "#" + m_ArrayID[tmpC, tmpR];
                     }
 
-                    tmpC = c + 1;if (tmpC == c_intNumCols) { continue; }
+                    tmpC = c + 1;
                     tmpR = r;
-                    if (m_ArrayFD[tmpC, tmpR] == 5)
+                    if (tmpC < rasFD.NumCols && m_ArrayFD[tmpC, tmpR] == 5)
                     {
                         cnt_up_id += 1;
                         str_up_id = str_up_id + "#" + m_ArrayID[tmpC, tmpR];
                     }
 
-                    tmpC = c + 1;if (tmpC == c_intNumCols) { continue; }
-                    tmpR = r - 1;if (tmpR < 0) { continue; }
-                    if (m_ArrayFD[tmpC, tmpR] == 6)
+                    tmpC = c + 1;
+                    tmpR = r - 1;
+                    if (tmpC < rasFD.NumCols && tmpR >= 0 && m_ArrayFD[tmpC, tmpR] == 6)
                     {
                         cnt_up_id += 1;
                         str_up_id = str_up_id + "#" + m_ArrayID[tmpC, tmpR];
                     }
 
                     tmpC = c;
-                    tmpR = r - 1;if (tmpR < 0) { continue; }
-                    if (m_ArrayFD[tmpC, tmpR] == 7)
+                    tmpR = r - 1;
+                    if (tmpR >= 0 && m_ArrayFD[tmpC, tmpR] == 7)
                     {
                         cnt_up_id += 1;
                         str_up_id = str_up_id + "#" + m_ArrayID[tmpC, tmpR];
                     }
 
-                    tmpC = c - 1;if (tmpC < 0) { continue; }
-                    tmpR = r - 1;if (tmpR < 0) { continue; }
-                    if (m_ArrayFD[tmpC, tmpR] == 8)
+                    tmpC = c - 1;
+                    tmpR = r - 1;
+                    if (tmpC >= 0 && tmpR >= 0 && m_ArrayFD[tmpC, tmpR] == 8)
                     {
                         cnt_up_id += 1;
                         str_up_id = str_up_id + "#" + m_ArrayID[tmpC, tmpR];
@@ -389,9 +385,9 @@ namespace Radar_to_ASC
                         {
                             ArrLackDown[c, r] = 1;
                         }
-                        // Because of the "||", ArrONly is set whenever the target lies outside the
-                        // inside set, even if the cell has upstream inflow.
-                        if((cnt_up_id == 0 && ArrTarget[c,r] == "-99") || ArrInside[intTargetC, intTargetR] == 0)
+                        // ArrONly marks a cell with no upstream inflow that also lacks a downstream
+                        // cell inside the set.
+                        if(cnt_up_id == 0 && (ArrTarget[c,r] == "-99" || ArrInside[intTargetC, intTargetR] == 0))
                         {
                             ArrONly[c, r] = 1;
                         }
@@ -460,8 +456,8 @@ namespace Radar_to_ASC
 
         /// <summary>
         /// Recursively marks every cell that drains into (intC2,intR2) and shares targetSBID. The
-        /// start cell itself is not marked. A flow cycle in the raster would recurse without end. A
-        /// long flow path can overflow the stack.
+        /// start cell itself is marked only when it lies on a flow cycle; a marked cell is not
+        /// entered again. A long flow path can overflow the stack.
         /// </summary>
         public void updateHighland(int intC2, int intR2, int[,] myArrayHigh, string targetSBID)
         {
@@ -475,9 +471,9 @@ namespace Radar_to_ASC
             string strTargetID = targetSBID;
             intTempC = intC2 - 1;
             intTempR = intR2;
-            if (0 <= intTempC && intTempC < c_intNumCols &&
-                0 <= intTempR && intTempR < c_intNumRows &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID &&
+            if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
+                0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
+                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 1)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -485,9 +481,9 @@ namespace Radar_to_ASC
             }
             intTempC = intC2 - 1;
             intTempR = intR2 + 1;
-            if (0 <= intTempC && intTempC < c_intNumCols &&
-                0 <= intTempR && intTempR < c_intNumRows &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID && 
+            if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
+                0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
+                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 && 
                 m_ArrayFD[intTempC, intTempR] == 2)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -495,9 +491,9 @@ namespace Radar_to_ASC
             }
             intTempC = intC2;
             intTempR = intR2 + 1;
-            if (0 <= intTempC && intTempC < c_intNumCols &&
-                0 <= intTempR && intTempR < c_intNumRows &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID &&
+            if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
+                0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
+                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 3)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -506,9 +502,9 @@ namespace Radar_to_ASC
 
             intTempC = intC2 + 1;
             intTempR = intR2 + 1;
-            if (0 <= intTempC && intTempC < c_intNumCols &&
-                0 <= intTempR && intTempR < c_intNumRows &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID &&
+            if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
+                0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
+                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 4)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -516,9 +512,9 @@ namespace Radar_to_ASC
             }
             intTempC = intC2 + 1;
             intTempR = intR2;
-            if (0 <= intTempC && intTempC < c_intNumCols &&
-                0 <= intTempR && intTempR < c_intNumRows &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID &&
+            if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
+                0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
+                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 5)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -526,9 +522,9 @@ namespace Radar_to_ASC
             }
             intTempC = intC2 + 1;
             intTempR = intR2 - 1;
-            if (0 <= intTempC && intTempC < c_intNumCols &&
-                0 <= intTempR && intTempR < c_intNumRows &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID &&
+            if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
+                0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
+                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 6)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -536,9 +532,9 @@ namespace Radar_to_ASC
             }
             intTempC = intC2;
             intTempR = intR2 - 1;
-            if (0 <= intTempC && intTempC < c_intNumCols &&
-                0 <= intTempR && intTempR < c_intNumRows &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID &&
+            if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
+                0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
+                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 7)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -546,9 +542,9 @@ namespace Radar_to_ASC
             }
             intTempC = intC2 - 1;
             intTempR = intR2 - 1;
-            if (0 <= intTempC && intTempC < c_intNumCols &&
-                0 <= intTempR && intTempR < c_intNumRows &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID &&
+            if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
+                0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
+                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 8)
             {
                 myArrayHigh[intTempC, intTempR] = 1;

@@ -229,17 +229,16 @@ namespace Radar_to_ASC
                             string strDevelopName = $"x{Col}_y{Row}";
                             String strcAsc4 = String.Format(strOutFolder + @"\{0}_CircleInside.asc", strDevelopName);
                             tmpCircleInside.Save(strcAsc4, "F0");
-                            // File.Copy is called without overwrite, so it throws if this .prj
-                            // already exists from an earlier run into the same folder.
-                            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc4, "prj"));
+                            // File.Copy overwrites a .prj left by an earlier run into the same folder.
+                            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc4, "prj"), true);
 
                             String strcAsc5 = String.Format(strOutFolder + @"\{0}_Down.asc", strDevelopName);
                             cTmpRasterDown.Save(strcAsc5, "F0");
-                            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc5, "prj"));
+                            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc5, "prj"), true);
 
                             String strcAsc6 = String.Format(strOutFolder + @"\{0}_High.asc", strDevelopName);
                             cTmpRasterAround.Save(strcAsc6, "F0");
-                            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc6, "prj"));
+                            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc6, "prj"), true);
                         }
 
                         #endregion
@@ -285,8 +284,9 @@ namespace Radar_to_ASC
                                 if (cTmpRasterAround.GetValue(intC, intR) == 1)
                                 {
                                     string aq = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(intR)), ALTATIA_colID_1km(ALTATIA_colID125(intC)));
-                                    // A cell whose class is not in intLC1 is counted as LC2. Any
-                                    // other class, including nodata, lands in the second count.
+                                    // A cell whose class is in intLC1 is counted as LC1, one in
+                                    // intLC2 as LC2; any other class, including nodata, is not
+                                    // counted.
                                     if (intLC1.Contains((int)objLC.GetValue(intC, intR)))
                                     {
                                         // Upslope cells lie within the ±8 window, so they always
@@ -311,7 +311,7 @@ namespace Radar_to_ASC
                                         else if (aq == aq_9)
                                             intLC1_9++;
                                     }
-                                    else
+                                    else if (intLC2.Contains((int)objLC.GetValue(intC, intR)))
                                     {
                                         if (aq == aq_1)
                                             intLC2_1++;
@@ -364,17 +364,18 @@ namespace Radar_to_ASC
 
 
             objRasterALTATIA125.Save(strcAsc1, "F5");
-            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc1, "prj"));
+            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc1, "prj"), true);
 
             objRasterLC1.Save(strcAsc2, "F0");
-            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc2, "prj"));
+            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc2, "prj"), true);
 
             objRasterLC2.Save(strcAsc3, "F0");
-            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc3, "prj"));
+            File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc3, "prj"), true);
 
-            // The CSV is appended to line by line, so running again into an existing folder adds
-            // duplicate rows to the same file.
+            // The CSV is appended to line by line, so a file left by an earlier run is deleted
+            // first.
             String aqgg = String.Format(strOutFolder + @"\grid125raw.csv");
+            File.Delete(aqgg);
             
             Boolean blnTag = false;
             for (int r = 0; r < objDEM.NumRows; r++)
@@ -687,8 +688,9 @@ namespace Radar_to_ASC
         /// <summary>
         /// Follows the flow-direction code one cell at a time: 1 east, 2 NE, 3 north, 4 NW, 5 west,
         /// 6 SW, 7 south, 8 SE (the row index grows southward). The walk continues through other
-        /// tiles while inside the circle, but marks only cells whose 1 km ID equals str1kmTarget.
-        /// It stops when the next cell leaves the grid or the circle. Each step adds one recursion
+        /// tiles while inside the circle, but marks only cells whose 1 km ID equals str1kmTarget;
+        /// the cells it passes in other tiles are set to 0. It stops when the next cell leaves the
+        /// grid or the circle, or was passed before (a flow cycle). Each step adds one recursion
         /// level.
         /// </summary>
         public void updateDown(int intC2, int intR2, cRaster tmpFD, cRaster tmpDown, cRaster tmpInside, string str1kmTarget)
@@ -742,13 +744,17 @@ namespace Radar_to_ASC
 
             if ((intC >= 0) && (intC < intSoongNumCols) && (intR >= 0) && (intR < intSoongNumRows))
             {
-                if (tmpInside.GetValue(intC, intR) == 1)
+                if (tmpInside.GetValue(intC, intR) == 1 && tmpDown.GetValue(intC, intR) == tmpDown.NoDataValue)
                 {
                     string NewA_KID_Str = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(intR)), ALTATIA_colID_1km(ALTATIA_colID125(intC)));
 
                     if (str1kmTarget == NewA_KID_Str)
                     {
                         tmpDown.SetValue(intC, intR, 1);
+                    }
+                    else
+                    {
+                        tmpDown.SetValue(intC, intR, 0);
                     }
                     updateDown(intC, intR, tmpFD, tmpDown, tmpInside, str1kmTarget);
                 }

@@ -73,5 +73,22 @@ namespace Radar_to_ASC.Tests
             Assert.False(File.Exists(strDir + "/comp"));
             Directory.Delete(strDir, true);
         }
+
+        [Fact]
+        public void CompositeIsConvertedWithoutTestBatchFolderAndMissingOneFailsQuietly()
+        {
+            string strDir = TestFiles.NewFolder();
+            Properties.Settings.Default.ALTATIA_BIN_2020_path = strDir + "/no_such_folder";
+            TestFiles.WriteComposite(strDir + "/comp.gz", 1, 1, 7, 125);
+
+            TestFiles.RunMain(strDir + "/comp.gz", strDir + "/out/comp.asc");
+            TestFiles.RunMain(strDir + "/missing.gz", strDir + "/out/missing.asc");
+
+            Assert.Equal(12.5, TestFiles.OpenAsc(strDir + "/out/comp.asc").GetValue(0, 0));
+            Assert.False(File.Exists(strDir + "/out/missing.asc"));
+            Assert.Equal(1, Environment.ExitCode);
+            Environment.ExitCode = 0;
+            Directory.Delete(strDir, true);
+        }
     }
 }
