@@ -75,7 +75,7 @@ namespace Radar_to_ASC.Tests
         }
 
         [Fact]
-        public void CompositeIsConvertedWithoutTestBatchFolderAndMissingOneFailsQuietly()
+        public void CompositeIsConvertedWithoutTestBatchFolderAndMissingOneWritesNothing()
         {
             string strDir = TestFiles.NewFolder();
             Properties.Settings.Default.ALTATIA_BIN_2020_path = strDir + "/no_such_folder";
