@@ -40,13 +40,13 @@ namespace Radar_to_ASC
                 mUFBs.Read(bDate, 0, bDate.Length);
                 // The header begins with columns and rows. ByteToInt reads only the first two
                 // bytes of each four as Int16, so sizes above 32767 wrap negative.
-                int intDATE = ByteToInt(bDate);
-                Console.WriteLine(intDATE.ToString());
+                int intCols = ByteToInt(bDate);
+                Console.WriteLine(intCols.ToString());
 
                 bDate = new byte[4];
                 mUFBs.Read(bDate, 0, bDate.Length);
-                int intTIME = ByteToInt(bDate);
-                Console.WriteLine(intTIME.ToString());
+                int intRows = ByteToInt(bDate);
+                Console.WriteLine(intRows.ToString());
 
                 //오른쪽
                 bDate = new byte[4];
@@ -89,12 +89,11 @@ namespace Radar_to_ASC
                 double dblTemp1 = -125;
                 double dblTemp2 = -125;
 
-                // Despite their names, intDATE and intTIME are used as the column and row counts.
-                Hcl = new cRaster(intDATE, intTIME, dblTemp1, dblTemp2, (double)(size * 1000), -9999);
+                Hcl = new cRaster(intCols, intRows, dblTemp1, dblTemp2, (double)(size * 1000), -9999);
 
-                for (int y = 0; y < intTIME; y++)
+                for (int y = 0; y < intRows; y++)
                 {
-                    for (int x = 0; x < intDATE; x++)
+                    for (int x = 0; x < intCols; x++)
                     {
                         bDate = new byte[2];
                         if (mUFBs.Read(bDate, 0, bDate.Length) < bDate.Length) throw new EndOfStreamException(aPath);
