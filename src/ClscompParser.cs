@@ -86,10 +86,10 @@ namespace Radar_to_ASC
                 float size = ByteToSingle(bDate);
                 Console.WriteLine(size.ToString());
 
-                double dblTemp1 = -125;
-                double dblTemp2 = -125;
+                double dblLeft = -125;
+                double dblBottom = -125;
 
-                Hcl = new cRaster(intCols, intRows, dblTemp1, dblTemp2, (double)(size * 1000), -9999);
+                Hcl = new cRaster(intCols, intRows, dblLeft, dblBottom, size * 1000, -9999);
 
                 for (int y = 0; y < intRows; y++)
                 {
@@ -170,12 +170,12 @@ namespace Radar_to_ASC
                 float size = ByteToSingle(bDate);
                 Console.WriteLine(size.ToString());
 
-                double dblTemp1 = -125;
-                double dblTemp2 = -125;
+                double dblLeft = -125;
+                double dblBottom = -125;
 
                 // 6553.5 is the largest raw value (65535) divided by 10. It marks NoData and also
                 // replaces values over the limit below.
-                Hcl = new cRaster(intCols, intRows, dblTemp1, dblTemp2, (double)(size * 1000), 6553.5);
+                Hcl = new cRaster(intCols, intRows, dblLeft, dblBottom, size * 1000, 6553.5);
 
                 double dblAllowLimit = Radar_to_ASC.Properties.Settings.Default.AllowLimit_mm_per_10min;
                 for (int y = 0; y < intRows; y++)
