@@ -233,15 +233,14 @@ namespace Radar_to_ASC
                 int shRow = 480;
                 byte[] bVal = new byte[4];
                 double dblLeft = 0;
-                // The value named top is passed where other calls pass the lower-left corner. Each
-                // band is 1440×480 cells of 0.25 degrees.
-                double dblTop = -60;
+                // The lower-left corner is 0°E, 60°S. Each band is 1440×480 cells of 0.25 degrees.
+                double dblBottom = -60;
 
                 mUFBs = Ready();
                 for (int i = 0; i < 8; i++)//band
                 {
                     Console.WriteLine(string.Format("band {0} start", i));
-                    Hcl = new cRaster(shCol, shRow, dblLeft, dblTop, 0.25, -9999);
+                    Hcl = new cRaster(shCol, shRow, dblLeft, dblBottom, 0.25, -9999);
                     for (int y = 0; y < shRow; y++)
                     {
                         for (int x = 0; x < shCol; x ++)
@@ -338,8 +337,8 @@ namespace Radar_to_ASC
 
                 // Each band is skipped as 2 × 1050 × 1050 - 8 bytes. For example, band 3 skips 2 ×
                 // (2205000 - 8) = 4409984 bytes.
-                int iLoop = (2 * NC250_lowres * NR250_lowres - 8) * (BandNo1Base - 1);
-                byte[] bByte = new byte[iLoop];
+                int intSkipBytes = (2 * NC250_lowres * NR250_lowres - 8) * (BandNo1Base - 1);
+                byte[] bByte = new byte[intSkipBytes];
                 // One buffer holds all skipped bands, so high band numbers allocate large arrays.
                 mUFBs.Read(bByte, 0, bByte.Length);
 
@@ -355,7 +354,7 @@ namespace Radar_to_ASC
                         mUFBs.Read(bVal, 0, bVal.Length);
                         short int16_value = BitConverter.ToInt16(bVal, 0);
                         // Raw Int16 values are taken as they are, with no scaling.
-                        Single fltValue = (float)(int16_value / 1);
+                        Single fltValue = int16_value;
                         Hcl.SetValue(x, y, fltValue);
                     }
                     Console.WriteLine();
@@ -385,8 +384,8 @@ namespace Radar_to_ASC
 
             string DirPath = aFile.DirectoryName + @"\";
 
-            int asdf = DirPath.IndexOf("RDR");
-            DirPath = DirPath.Insert(asdf + 4, "Img\\");
+            int intRdrIndex = DirPath.IndexOf("RDR");
+            DirPath = DirPath.Insert(intRdrIndex + 4, "Img\\");
 
             CreateDir(DirPath);
 
@@ -495,15 +494,15 @@ namespace Radar_to_ASC
             return arrlatlon1;
         }
 
-        private float toRad(float lat1)
+        private float toRad(float deg)
         {
-            return (float)((lat1) * (Math.PI) / 180);
+            return (float)((deg) * (Math.PI) / 180);
 
         }
 
-        private float toDeg(float lat2)
+        private float toDeg(float rad)
         {
-            return (float)((lat2) * 180 / (Math.PI));
+            return (float)((rad) * 180 / (Math.PI));
         }
 
 
