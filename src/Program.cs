@@ -108,7 +108,7 @@ namespace Radar_to_ASC
             #region 송당
             if (bTestMode)
             {
-                ClscompParser gg = new ClscompParser();
+                ClscompParser parser = new ClscompParser();
                 string serverPath = Properties.Settings.Default.ALTATIA_BIN_2020_path;
 
                 String[] files = Directory.GetFiles(serverPath, "*");
@@ -121,7 +121,7 @@ namespace Radar_to_ASC
                     // Bands 1 to 73 inclusive are rendered, one bitmap per band.
                     for (int i = 1; i < 74; i++)
                     {
-                        cRaster raster = gg.Start3_From_ALTATIA_BIN_2020(iFile, i);
+                        cRaster raster = parser.Start3_From_ALTATIA_BIN_2020(iFile, i);
                         string outBand = sourceOutPath + @"\" + System.IO.Path.GetFileNameWithoutExtension(iFile) + "band" + i;
 
                         raster.WriteBMP(outBand + ".bmp", clsColor.SettingMode.RAIN);
@@ -133,7 +133,6 @@ namespace Radar_to_ASC
             bool mig1C3Data = false;
             #region 예전방식
 
-            string str = args[0];
             if (mig1C3Data == false)
             {
                 // This path needs a second argument. A path ending in a backslash is treated as a
@@ -144,7 +143,7 @@ namespace Radar_to_ASC
                 if (destPath.EndsWith("\\"))
                     destPath = destPath + System.IO.Path.GetFileNameWithoutExtension(args[0]) + ".asc";
 
-                convertASC(str, destPath);
+                convertASC(args[0], destPath);
                 return;
             }
             #endregion
