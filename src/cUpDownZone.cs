@@ -247,31 +247,31 @@ namespace Radar_to_ASC
                         // since the 1 km row ID grows northward. This order is the slot order 0..8
                         // of m_LCn_A/B and of the "$"-joined CSV fields.
                         int intLC1_1 = 0, intLC2_1 = 0;
-                        string aq_1 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)), ALTATIA_colID_1km(ALTATIA_colID125(Col)));
+                        string str1kmID_1 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)), ALTATIA_colID_1km(ALTATIA_colID125(Col)));
 
                         int intLC1_2 = 0, intLC2_2 = 0;
-                        string aq_2 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) + 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)) );
+                        string str1kmID_2 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) + 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)) );
 
                         int intLC1_3 = 0, intLC2_3 = 0;
-                        string aq_3 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) + 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)) + 1);
+                        string str1kmID_3 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) + 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)) + 1);
 
                         int intLC1_4 = 0, intLC2_4 = 0;
-                        string aq_4 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)),       ALTATIA_colID_1km(ALTATIA_colID125(Col)) + 1);
+                        string str1kmID_4 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)),       ALTATIA_colID_1km(ALTATIA_colID125(Col)) + 1);
 
                         int intLC1_5 = 0, intLC2_5 = 0;
-                        string aq_5 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) - 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)) + 1);
+                        string str1kmID_5 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) - 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)) + 1);
 
                         int intLC1_6 = 0, intLC2_6 = 0;
-                        string aq_6 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) - 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)));
+                        string str1kmID_6 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) - 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)));
 
                         int intLC1_7 = 0, intLC2_7 = 0;
-                        string aq_7 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) - 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)) - 1);
+                        string str1kmID_7 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) - 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)) - 1);
 
                         int intLC1_8 = 0, intLC2_8 = 0;
-                        string aq_8 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)),       ALTATIA_colID_1km(ALTATIA_colID125(Col)) - 1);
+                        string str1kmID_8 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)),       ALTATIA_colID_1km(ALTATIA_colID125(Col)) - 1);
 
                         int intLC1_9 = 0, intLC2_9 = 0;
-                        string aq_9 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) + 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)) - 1);
+                        string str1kmID_9 = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(Row)) + 1,   ALTATIA_colID_1km(ALTATIA_colID125(Col)) - 1);
                         
 
                         #region "LC Processing 1,2"
@@ -283,7 +283,7 @@ namespace Radar_to_ASC
                                 if ((Col - intC) > 8 || (intC - Col) > 8) continue;
                                 if (cTmpRasterAround.GetValue(intC, intR) == 1)
                                 {
-                                    string aq = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(intR)), ALTATIA_colID_1km(ALTATIA_colID125(intC)));
+                                    string str1kmID = ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(intR)), ALTATIA_colID_1km(ALTATIA_colID125(intC)));
                                     // A cell whose class is in intLC1 is counted as LC1, one in
                                     // intLC2 as LC2; any other class, including nodata, is not
                                     // counted.
@@ -292,44 +292,44 @@ namespace Radar_to_ASC
                                         // Upslope cells lie within the ±8 window, so they always
                                         // fall in one of the nine tiles. Their ID never goes
                                         // unmatched.
-                                        if (aq == aq_1)
+                                        if (str1kmID == str1kmID_1)
                                             intLC1_1++;
-                                        else if (aq == aq_2)
+                                        else if (str1kmID == str1kmID_2)
                                             intLC1_2++;
-                                        else if (aq == aq_3)
+                                        else if (str1kmID == str1kmID_3)
                                             intLC1_3++;
-                                        else if (aq == aq_4)
+                                        else if (str1kmID == str1kmID_4)
                                             intLC1_4++;
-                                        else if (aq == aq_5)
+                                        else if (str1kmID == str1kmID_5)
                                             intLC1_5++;
-                                        else if (aq == aq_6)
+                                        else if (str1kmID == str1kmID_6)
                                             intLC1_6++;
-                                        else if (aq == aq_7)
+                                        else if (str1kmID == str1kmID_7)
                                             intLC1_7++;
-                                        else if (aq == aq_8)
+                                        else if (str1kmID == str1kmID_8)
                                             intLC1_8++;
-                                        else if (aq == aq_9)
+                                        else if (str1kmID == str1kmID_9)
                                             intLC1_9++;
                                     }
                                     else if (intLC2.Contains((int)objLC.GetValue(intC, intR)))
                                     {
-                                        if (aq == aq_1)
+                                        if (str1kmID == str1kmID_1)
                                             intLC2_1++;
-                                        else if (aq == aq_2)
+                                        else if (str1kmID == str1kmID_2)
                                             intLC2_2++;
-                                        else if (aq == aq_3)
+                                        else if (str1kmID == str1kmID_3)
                                             intLC2_3++;
-                                        else if (aq == aq_4)
+                                        else if (str1kmID == str1kmID_4)
                                             intLC2_4++;
-                                        else if (aq == aq_5)
+                                        else if (str1kmID == str1kmID_5)
                                             intLC2_5++;
-                                        else if (aq == aq_6)
+                                        else if (str1kmID == str1kmID_6)
                                             intLC2_6++;
-                                        else if (aq == aq_7)
+                                        else if (str1kmID == str1kmID_7)
                                             intLC2_7++;
-                                        else if (aq == aq_8)
+                                        else if (str1kmID == str1kmID_8)
                                             intLC2_8++;
-                                        else if (aq == aq_9)
+                                        else if (str1kmID == str1kmID_9)
                                             intLC2_9++;
                                     }
                                 }
@@ -341,7 +341,7 @@ namespace Radar_to_ASC
                         objRasterLC2.SetValue(Col, Row, intLC2_1 + intLC2_2 + intLC2_3 + intLC2_4 + intLC2_5 + intLC2_6 + intLC2_7 + intLC2_8 + intLC2_9);
 
                         
-                        m_1km_ID_list[Col, Row] = string.Join("$",aq_1, aq_2, aq_3, aq_4, aq_5, aq_6, aq_7, aq_8, aq_9);
+                        m_1km_ID_list[Col, Row] = string.Join("$",str1kmID_1, str1kmID_2, str1kmID_3, str1kmID_4, str1kmID_5, str1kmID_6, str1kmID_7, str1kmID_8, str1kmID_9);
 
                         // A 1 km tile holds at most 8×8 = 64 cells of 125 m, so every count fits
                         // in a byte.
@@ -374,8 +374,8 @@ namespace Radar_to_ASC
 
             // The CSV is appended to line by line, so a file left by an earlier run is deleted
             // first.
-            String aqgg = String.Format(strOutFolder + @"\grid125raw.csv");
-            File.Delete(aqgg);
+            String strcCsv = String.Format(strOutFolder + @"\grid125raw.csv");
+            File.Delete(strcCsv);
             
             Boolean blnTag = false;
             for (int r = 0; r < objDEM.NumRows; r++)
@@ -395,7 +395,7 @@ namespace Radar_to_ASC
                             + $"{ALTATIA_ID_250m(ALTATIA_rowID_250m(ALTATIA_rowID125(r)), ALTATIA_colID_250m(ALTATIA_colID125(c)))},"
                             + $"{ALTATIA_ID1km(ALTATIA_rowID_1km(ALTATIA_rowID125(r)), ALTATIA_colID_1km(ALTATIA_colID125(c)))}"
                             + Environment.NewLine;
-                        File.AppendAllText(aqgg, tmpStr);
+                        File.AppendAllText(strcCsv, tmpStr);
                     }
                 }
             }
