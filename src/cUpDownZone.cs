@@ -465,23 +465,21 @@ namespace Radar_to_ASC
             }
             // This is an exact double comparison against a value copied from the same array, so
             // equality holds for the minimum cell.
-            return m_DEM125[intC, intR] == dblMin ? true : false;
+            return m_DEM125[intC, intR] == dblMin;
         }
         /// <summary>
         /// Maps a column index to X at 125 m per cell: col 0 → 730063, col 8 → 731063.
         /// </summary>
         public float idx125_to_X(int intC)
         {
-            float m_X = 730063 + (intC) * 125;
-            return m_X;
+            return 730063 + intC * 125;
         }
         /// <summary>
         /// Y decreases with row index: row 0 → 2149937, row 8 → 2148937.
         /// </summary>
         public float idx125_to_Y(int intR)
         {
-            float m_Y = 2149937 - (intR) * 125;
-            return m_Y;
+            return 2149937 - intR * 125;
         }
         public float idx250_to_X(int intC)
         {
@@ -511,12 +509,12 @@ namespace Radar_to_ASC
         /// </summary>
         public int ALTATIA_rowID_1km(int intALTATIA125rrrr)
         {
-            return (int)Math.Floor((double)((intALTATIA125rrrr - 1) / (double)8)) + 1;
+            return (int)Math.Floor((intALTATIA125rrrr - 1) / (double)8) + 1;
         }
 
         public int ALTATIA_colID_1km(int intALTATIA125cccc)
         {
-            return (int)Math.Floor((double)((intALTATIA125cccc - 1) / (double)8)) + 1;
+            return (int)Math.Floor((intALTATIA125cccc - 1) / (double)8) + 1;
         }
 
         /// <summary>
@@ -533,12 +531,12 @@ namespace Radar_to_ASC
         /// </summary>
         public int ALTATIA_rowID_250m(int intALTATIA125rrrr)
         {
-            return (int)Math.Floor((double)((intALTATIA125rrrr - 1) / (double)2)) + 1;
+            return (int)Math.Floor((intALTATIA125rrrr - 1) / (double)2) + 1;
         }
 
         public int ALTATIA_colID_250m(int intALTATIA125cccc)
         {
-            return (int)Math.Floor((double)((intALTATIA125cccc - 1) / (double)2)) + 1;
+            return (int)Math.Floor((intALTATIA125cccc - 1) / (double)2) + 1;
         }
 
         /// <summary>
