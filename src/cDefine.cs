@@ -247,7 +247,7 @@ namespace Radar_to_ASC
                     double dblDownSlope_sum = 0;
                     // This count includes the focus cell itself, which was set to 1 above, so it
                     // is always at least 1 and the average below never divides by zero.
-                    int intDownSlope_legth = 0;
+                    int intDownSlope_length = 0;
                     for (int intR3 = 0; intR3 < aRasterDEM.NumRows; intR3++)
                     {
                         for (int intC3 = 0; intC3 < aRasterDEM.NumCols; intC3++)
@@ -255,16 +255,16 @@ namespace Radar_to_ASC
                             if (tmpDown.GetValue(intC3, intR3) == 1)
                             {
                                 dblDownSlope_sum += aRasterSLOPE.GetValue(intC3, intR3);
-                                intDownSlope_legth++;
+                                intDownSlope_length++;
                             }
 
                         }
                     }
                     // The average covers the focus cell and every downstream cell reached within
                     // the radius. For example, slopes of 2, 4 and 6 give 4.
-                    downAvgSlope.SetValue(intC2, intR2, dblDownSlope_sum / intDownSlope_legth);
-                    if (intDownSlope_legth > 4)
-                        Console.WriteLine(string.Format("FD path long >4 cells {0}", intDownSlope_legth));
+                    downAvgSlope.SetValue(intC2, intR2, dblDownSlope_sum / intDownSlope_length);
+                    if (intDownSlope_length > 4)
+                        Console.WriteLine(string.Format("FD path long >4 cells {0}", intDownSlope_length));
 
 
                     //상류마스크만들기
@@ -397,21 +397,20 @@ namespace Radar_to_ASC
                 }
             }
             string strResultDown_AVG_SLOPE = string.Format("{0}\\DownAvgSlope.asc", strOutFolderName);
-            // Despite the variable names, these files hold the upstream counts for group 1 and for
-            // all other land cover, not slope minimum or maximum.
-            string strResultDown_AVG_SLOPE_MIN = string.Format("{0}\\LC1.asc", strOutFolderName);
-            string strResultDown_AVG_SLOPE_MAX = string.Format("{0}\\LC2.asc", strOutFolderName);
+            // These files hold the upstream counts for group 1 and for all other land cover.
+            string strResultLC1 = string.Format("{0}\\LC1.asc", strOutFolderName);
+            string strResultLC2 = string.Format("{0}\\LC2.asc", strOutFolderName);
 
 
 
             downAvgSlope.Save(strResultDown_AVG_SLOPE, "F5");
             System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strResultDown_AVG_SLOPE, "prj"), true);
 
-            CountTargetCell_LC1.Save(strResultDown_AVG_SLOPE_MIN, "F0");
-            System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strResultDown_AVG_SLOPE_MIN, "prj"), true);
+            CountTargetCell_LC1.Save(strResultLC1, "F0");
+            System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strResultLC1, "prj"), true);
 
-            CountTargetCell_LC2.Save(strResultDown_AVG_SLOPE_MAX, "F0");
-            System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strResultDown_AVG_SLOPE_MAX, "prj"), true);
+            CountTargetCell_LC2.Save(strResultLC2, "F0");
+            System.IO.File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strResultLC2, "prj"), true);
 
 
             // The CSV is appended one cell per call and has no header, so a leftover file with the
@@ -546,8 +545,7 @@ namespace Radar_to_ASC
         }
         public string jeju_400_RRCC(int intRR, int intCC)
         {
-            string str100m_LeftTop = intRR.ToString("00") + intCC.ToString("00");
-            return str100m_LeftTop;
+            return intRR.ToString("00") + intCC.ToString("00");
         }
         /// <summary>
         /// This flood fill marks every cell in the radius mask that is reachable through strictly
