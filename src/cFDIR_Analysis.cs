@@ -63,7 +63,7 @@ namespace Radar_to_ASC
             string[,] ArrSource = new string[rasFD.NumCols, rasFD.NumRows];
             int[,] ArrMul = new int[rasFD.NumCols, rasFD.NumRows];
             int[,] ArrExTop = new int[rasFD.NumCols, rasFD.NumRows];
-            int[,] ArrONly = new int[rasFD.NumCols, rasFD.NumRows];
+            int[,] ArrOnly = new int[rasFD.NumCols, rasFD.NumRows];
             int[,] ArrCross = new int[rasFD.NumCols, rasFD.NumRows];
             int[,] ArrLackDown = new int[rasFD.NumCols, rasFD.NumRows];
             int[,] ArrLackDraw = new int[rasFD.NumCols, rasFD.NumRows];
@@ -385,11 +385,11 @@ namespace Radar_to_ASC
                         {
                             ArrLackDown[c, r] = 1;
                         }
-                        // ArrONly marks a cell with no upstream inflow that also lacks a downstream
+                        // ArrOnly marks a cell with no upstream inflow that also lacks a downstream
                         // cell inside the set.
                         if(cnt_up_id == 0 && (ArrTarget[c,r] == "-99" || ArrInside[intTargetC, intTargetR] == 0))
                         {
-                            ArrONly[c, r] = 1;
+                            ArrOnly[c, r] = 1;
                         }
                         // More than one upstream neighbour marks a confluence.
                         if (cnt_up_id > 1)
@@ -434,7 +434,7 @@ namespace Radar_to_ASC
                         m_ArrayID[c, r],//222
                         ArrLackDown[c, r],//s_flag
                         ArrExTop[c, r],//E
-                        ArrONly[c, r],//O
+                        ArrOnly[c, r],//O
                         ArrCross[c, r],//C
                         ArrSource[c, r],//U
                         ArrTarget[c, r],//D
@@ -468,12 +468,11 @@ namespace Radar_to_ASC
                     */
             int intTempC;
             int intTempR;
-            string strTargetID = targetSBID;
             intTempC = intC2 - 1;
             intTempR = intR2;
             if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
                 0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
+                m_ArraySBID[intTempC, intTempR] == targetSBID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 1)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -483,7 +482,7 @@ namespace Radar_to_ASC
             intTempR = intR2 + 1;
             if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
                 0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 && 
+                m_ArraySBID[intTempC, intTempR] == targetSBID && myArrayHigh[intTempC, intTempR] != 1 && 
                 m_ArrayFD[intTempC, intTempR] == 2)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -493,7 +492,7 @@ namespace Radar_to_ASC
             intTempR = intR2 + 1;
             if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
                 0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
+                m_ArraySBID[intTempC, intTempR] == targetSBID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 3)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -504,7 +503,7 @@ namespace Radar_to_ASC
             intTempR = intR2 + 1;
             if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
                 0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
+                m_ArraySBID[intTempC, intTempR] == targetSBID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 4)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -514,7 +513,7 @@ namespace Radar_to_ASC
             intTempR = intR2;
             if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
                 0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
+                m_ArraySBID[intTempC, intTempR] == targetSBID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 5)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -524,7 +523,7 @@ namespace Radar_to_ASC
             intTempR = intR2 - 1;
             if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
                 0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
+                m_ArraySBID[intTempC, intTempR] == targetSBID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 6)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -534,7 +533,7 @@ namespace Radar_to_ASC
             intTempR = intR2 - 1;
             if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
                 0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
+                m_ArraySBID[intTempC, intTempR] == targetSBID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 7)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -544,7 +543,7 @@ namespace Radar_to_ASC
             intTempR = intR2 - 1;
             if (0 <= intTempC && intTempC < m_ArrayFD.GetLength(0) &&
                 0 <= intTempR && intTempR < m_ArrayFD.GetLength(1) &&
-                m_ArraySBID[intTempC, intTempR] == strTargetID && myArrayHigh[intTempC, intTempR] != 1 &&
+                m_ArraySBID[intTempC, intTempR] == targetSBID && myArrayHigh[intTempC, intTempR] != 1 &&
                 m_ArrayFD[intTempC, intTempR] == 8)
             {
                 myArrayHigh[intTempC, intTempR] = 1;
@@ -645,14 +644,14 @@ namespace Radar_to_ASC
         /// </summary>
         public int X_to_idx250_temp(int X)
         {
-            return (int)((X - 125 - 730000) / 250);
+            return (X - 125 - 730000) / 250;
         }
         /// <summary>
         /// For example, Y=2149625 gives -(2149625+125-2150000)/250 = -(-250)/250 = 1.
         /// </summary>
         public int Y_to_idx250_temp(int Y)
         {
-            return (int)(-(Y + 125 - 2150000) / 250);
+            return -(Y + 125 - 2150000) / 250;
         }
         public string row_col_ID(int intC, int intR)
         {
