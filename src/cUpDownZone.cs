@@ -80,7 +80,7 @@ namespace Radar_to_ASC
             Console.WriteLine("Opening .. " + strLC);
             objLC.Open(strLC);
 
-            cRaster objRasterALTATIA125 = new cRaster(objDEM.NumCols, objDEM.NumRows, objDEM.XllCorner, objDEM.YllCorner, objDEM.CellSize, objDEM.NoDataValue);
+            cRaster objRasterDownAvgSlope = new cRaster(objDEM.NumCols, objDEM.NumRows, objDEM.XllCorner, objDEM.YllCorner, objDEM.CellSize, objDEM.NoDataValue);
             cRaster objRasterLC1 = new cRaster(objDEM.NumCols, objDEM.NumRows, objDEM.XllCorner, objDEM.YllCorner, objDEM.CellSize, objDEM.NoDataValue);
             cRaster objRasterLC2 = new cRaster(objDEM.NumCols, objDEM.NumRows, objDEM.XllCorner, objDEM.YllCorner, objDEM.CellSize, objDEM.NoDataValue);
             cRaster objRasterALTATIA125minDEM = new cRaster(objDEM.NumCols, objDEM.NumRows, objDEM.XllCorner, objDEM.YllCorner, objDEM.CellSize, objDEM.NoDataValue);
@@ -212,7 +212,7 @@ namespace Radar_to_ASC
                             }
                         }
                         
-                        objRasterALTATIA125.SetValue(Col, Row, (dblDownAvgSlope / intTotalCellCnt));
+                        objRasterDownAvgSlope.SetValue(Col, Row, (dblDownAvgSlope / intTotalCellCnt));
                         #endregion
 
                         #region "CircleInside"
@@ -363,7 +363,7 @@ namespace Radar_to_ASC
             String strcAsc3 = String.Format(strOutFolder + @"\LC2.asc");
 
 
-            objRasterALTATIA125.Save(strcAsc1, "F5");
+            objRasterDownAvgSlope.Save(strcAsc1, "F5");
             File.Copy(Path.ChangeExtension(strDEM, "prj"), Path.ChangeExtension(strcAsc1, "prj"), true);
 
             objRasterLC1.Save(strcAsc2, "F0");
@@ -388,7 +388,7 @@ namespace Radar_to_ASC
                         // mean downstream slope, the nine tile IDs, the nine LC1 counts, the nine
                         // LC2 counts, the 250 m ID and the 1 km ID.
                         string tmpStr = $"{ALTATIA_colID125(c)},{ALTATIA_rowID125(r)},{idx125_to_X(c)},{idx125_to_Y(r)},{objDEM.GetValue(c, r)},"
-                            + $"{objRasterLC1.GetValue(c, r)},{objRasterLC2.GetValue(c, r)},{objRasterALTATIA125.GetValue(c, r)},"
+                            + $"{objRasterLC1.GetValue(c, r)},{objRasterLC2.GetValue(c, r)},{objRasterDownAvgSlope.GetValue(c, r)},"
                             + $"{m_1km_ID_list[c,r]},"
                             + $"{string.Join("$", m_LC0_A[c, r], m_LC1_A[c, r], m_LC2_A[c, r], m_LC3_A[c, r], m_LC4_A[c, r], m_LC5_A[c, r], m_LC6_A[c, r], m_LC7_A[c, r], m_LC8_A[c, r])},"
                             + $"{string.Join("$", m_LC0_B[c, r], m_LC1_B[c, r], m_LC2_B[c, r], m_LC3_B[c, r], m_LC4_B[c, r], m_LC5_B[c, r], m_LC6_B[c, r], m_LC7_B[c, r], m_LC8_B[c, r])},"
